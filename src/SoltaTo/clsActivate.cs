@@ -23,9 +23,9 @@ namespace SoltaTo
                 string hid = Client.Get_HardwareId();
                 string prdcode = client.Get_Productcode(productname,version);
                 #region Activation File Local
-                if(File.Exists(currloc + "\\corelib.ini"))
+                if(File.Exists(Path.Combine(currloc, "corelib.ini")))
                 {
-                    DateTime dtfilecrdate=File.GetCreationTime(currloc +"\\corelib.ini");
+                    DateTime dtfilecrdate=File.GetCreationTime(Path.Combine(currloc, "corelib.ini"));
                     clsFile file = new clsFile();
                     Activation act = new Activation();
                     file.ReadFile(act);
@@ -136,7 +136,7 @@ namespace SoltaTo
                                         objactfile.Validupto = Convert.ToString(sinf.Validupto);
                                         Actfile reactfile = objactfile;
                                         XmlSerializer serializer = new XmlSerializer(reactfile.GetType());
-                                        StreamWriter wstrm = new StreamWriter(currloc + "\\corelib.ini");
+                                        StreamWriter wstrm = new StreamWriter(Path.Combine(currloc, "corelib.ini"));
                                         serializer.Serialize(wstrm, reactfile);
                                         wstrm.Close();
                                         objResult.isValid = true;
@@ -203,7 +203,7 @@ namespace SoltaTo
                                 objactfile.Validupto = Convert.ToString(sinf.Validupto);
                                 Actfile reactfile = objactfile;
                                 XmlSerializer serializer = new XmlSerializer(reactfile.GetType());
-                                StreamWriter wstrm = new StreamWriter(currloc + "\\corelib.ini");
+                                StreamWriter wstrm = new StreamWriter(Path.Combine(currloc, "corelib.ini"));
                                 serializer.Serialize(wstrm, reactfile);
                                 wstrm.Close();
                                 objResult.isValid = true;
@@ -389,12 +389,12 @@ namespace SoltaTo
             try
             {
                 string curloc = AppDomain.CurrentDomain.BaseDirectory;
-                if(File.Exists(curloc + "\\corelib.ini"))
+                if(File.Exists(Path.Combine(curloc, "corelib.ini")))
                 {
                     Actfile actfile = new Actfile();
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
-                    doc.Load(curloc + "\\corelib.ini");
+                    doc.Load(Path.Combine(curloc, "corelib.ini"));
                     XmlNodeReader reader = new XmlNodeReader(doc.DocumentElement);
                     XmlSerializer serializer = new XmlSerializer(actfile.GetType());
                     object obj = serializer.Deserialize(reader);
@@ -426,7 +426,7 @@ namespace SoltaTo
                 Actfile reactfile = objactfile;
                 string curloc = AppDomain.CurrentDomain.BaseDirectory;
                 XmlSerializer serializer = new XmlSerializer(reactfile.GetType());
-                StreamWriter wstrm = new StreamWriter(curloc+"\\corelib.ini");
+                StreamWriter wstrm = new StreamWriter(Path.Combine(curloc, "corelib.ini"));
                 serializer.Serialize(wstrm, reactfile);
                 wstrm.Close();
                 ret = true;
