@@ -1,4 +1,9 @@
-using System; using System.Collections.Generic; using System.Linq; using System.Text; using System.Threading; using System.Security.Cryptography;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Security.Cryptography;
 
 namespace SoltaTo
 {
@@ -6,80 +11,80 @@ namespace SoltaTo
     {
         public SerialInfo Get_Serialkey(string computerId,DateTime validupto,int leasedays,int gracetime,string prdcode)
        {
-           SerialInfo si = new SerialInfo();
+           SerialInfo serinfo = new SerialInfo();
            try
            {
-               string slal = string.Empty;
-               string cp = Get_Hardhashcode(computerId);
-               DateTime gd = DateTime.Now;
-               if (gd < validupto)
+               string serialkey = string.Empty;
+               string hardhashcode = Get_Hardhashcode(computerId);
+               DateTime grantdate = DateTime.Now;
+               if (grantdate < validupto)
                {
-                   int days = Convert.ToInt32((validupto.Date - gd.Date).TotalDays);
+                   int days = Convert.ToInt32((validupto.Date - grantdate.Date).TotalDays);
                    if(days < leasedays)
                    leasedays = days;
-                   DateTime vd = gd.AddDays(leasedays);
-                   string ld = Getstr(Convert.ToString(vd.Day).Trim()); string lm = Getstr(Convert.ToString(vd.Month).Trim());
-                   string ly = Convert.ToString(vd.Year).Substring(2);
-                   string gt = Getstr(Convert.ToString(gracetime));
-                   slal = GetChar(ly.Substring(1, 1)) + cp.Substring(0, 3) + GetChar(ly.Substring(0, 1)) + "-" + GetChar(lm.Substring(1, 1)) + cp.Substring(3, 3) + GetChar(lm.Substring(0, 1)) + "-" +
-                       GetChar(ld.Substring(1, 1)) + cp.Substring(6, 3) + GetChar(ld.Substring(0, 1)) + "-" + GetChar(gt.Substring(0, 1)) + cp.Substring(9, 3) + GetChar(gt.Substring(1, 1)) + "-" + prdcode.Substring(0,5);
-                   si.ComputerId = computerId;
-                   si.Serialkey = slal;
-                   si.Grantdate = DateTime.Now.Date;
-                   si.Validupto = vd.Date;
-                   si.Leasetime = leasedays;
-                   si.Gracetime = gracetime;
+                   DateTime leaseupto = grantdate.AddDays(leasedays);
+                   string strday = Getstr(Convert.ToString(leaseupto.Day).Trim()); string strmonth = Getstr(Convert.ToString(leaseupto.Month).Trim());
+                   string stryear = Convert.ToString(leaseupto.Year).Substring(2);
+                   string strgracetime = Getstr(Convert.ToString(gracetime));
+                   serialkey = GetChar(stryear.Substring(1, 1)) + hardhashcode.Substring(0, 3) + GetChar(stryear.Substring(0, 1)) + "-" + GetChar(strmonth.Substring(1, 1)) + hardhashcode.Substring(3, 3) + GetChar(strmonth.Substring(0, 1)) + "-" +
+                       GetChar(strday.Substring(1, 1)) + hardhashcode.Substring(6, 3) + GetChar(strday.Substring(0, 1)) + "-" + GetChar(strgracetime.Substring(0, 1)) + hardhashcode.Substring(9, 3) + GetChar(strgracetime.Substring(1, 1)) + "-" + prdcode.Substring(0,5);
+                   serinfo.ComputerId = computerId;
+                   serinfo.Serialkey = serialkey;
+                   serinfo.Grantdate = DateTime.Now.Date;
+                   serinfo.Validupto = leaseupto.Date;
+                   serinfo.Leasetime = leasedays;
+                   serinfo.Gracetime = gracetime;
                }
            }
            catch (Exception){}
-           return si;
+           return serinfo;
        }
 
         private string GetHash (string strSrc)
         {
-          string re = string.Empty;
+          string strDest = string.Empty;
           try
           {
-              StringBuilder sb = new StringBuilder();
-              MD5 hash = MD5.Create();
-              byte[] bt = hash.ComputeHash(Encoding.UTF8.GetBytes(strSrc));
-              foreach (byte b in bt)
+              StringBuilder hashbuilder = new StringBuilder();
+              MD5 hasher = MD5.Create();
+              byte[] hashbytes = hasher.ComputeHash(Encoding.UTF8.GetBytes(strSrc));
+              foreach (byte b in hashbytes)
               {
-                  sb.Append(b.ToString("x2").ToUpper());
+                  hashbuilder.Append(b.ToString("x2").ToUpper());
               }
-              re = sb.ToString();
+              strDest = hashbuilder.ToString();
           }
           catch(Exception){}
-            return re;
+            return strDest;
         }
 
         private string Get_Hardhashcode(string strhardid)
         {
-            string re = string.Empty;
+            string strHash = string.Empty;
             try
             {
                 strhardid = strhardid.Replace("-", "");
-                string gh = GetHash(strhardid);
-                int[] ia = new int[] { 2, 3, 5, 7, 11, 13, 17, 19, 23, 29, 31, 34, 37 };
-                for (bool gi = true; gi; gi = false)
+                string strhashcode = GetHash(strhardid);
+                int[] xstep = new int[] { 2, 3, 5, 7, 11, 13, 17, 19, 23, 29, 31, 34, 37 };
+                for (bool flagstep = true; flagstep; flagstep = false)
                 {
-                    foreach (int i in ia)
+                    foreach (int x in xstep)
                     {
-                        if (i > gh.Length)
-                        { gi = false; break; }
-                        re += gh.Substring(i - 1, 1);
+                        if (x > strhashcode.Length)
+                        { flagstep = false; break; }
+                        strHash += strhashcode.Substring(x - 1, 1);
                        
                     }
                 }
-                if (re.Length > 12)
-                { re = re.Substring(0,12); }
+                if (strHash.Length > 12)
+                { strHash = strHash.Substring(0,12); }
                 else
                 {
-                    re += gh.Substring(0,12 - re.Length);
+                    strHash += strhashcode.Substring(0,12 - strHash.Length);
                 }
             }
            catch(Exception){}
-            return re;
+            return strHash;
         }
 
 
@@ -96,8 +101,8 @@ namespace SoltaTo
 
         private string GetChar(string number)
         {
-            int a = Convert.ToInt32((65)) + Convert.ToInt32(number);
-            return Convert.ToString(((char)a));
+            int charcode = 65 + Convert.ToInt32(number);
+            return Convert.ToString((char)charcode);
         }
     }
 
