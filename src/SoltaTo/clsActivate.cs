@@ -391,14 +391,12 @@ namespace SoltaTo
                 string curloc = AppDomain.CurrentDomain.BaseDirectory;
                 if(File.Exists(Path.Combine(curloc, "corelib.ini")))
                 {
-                    Actfile actfile = new Actfile();
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.Load(Path.Combine(curloc, "corelib.ini"));
                     XmlNodeReader reader = new XmlNodeReader(doc.DocumentElement);
-                    XmlSerializer serializer = new XmlSerializer(actfile.GetType());
-                    object obj = serializer.Deserialize(reader);
-                    actfile = (Actfile)obj;
+                    XmlSerializer serializer = new XmlSerializer(typeof(Actfile));
+                    Actfile actfile = (Actfile)serializer.Deserialize(reader);
                     actobj.Hardwareid = actfile.Hardwareid;
                     actobj.Serialkey = actfile.Serialkey;
                     actobj.Validupto = actfile.Validupto;
@@ -423,11 +421,10 @@ namespace SoltaTo
                 objactfile.Serialkey = obj.Serialkey;
                 objactfile.Gracetime = obj.Gracetime;
                 objactfile.Validupto = obj.Validupto;
-                Actfile reactfile = objactfile;
                 string curloc = AppDomain.CurrentDomain.BaseDirectory;
-                XmlSerializer serializer = new XmlSerializer(reactfile.GetType());
+                XmlSerializer serializer = new XmlSerializer(objactfile.GetType());
                 StreamWriter wstrm = new StreamWriter(Path.Combine(curloc, "corelib.ini"));
-                serializer.Serialize(wstrm, reactfile);
+                serializer.Serialize(wstrm, objactfile);
                 wstrm.Close();
                 ret = true;
             }
